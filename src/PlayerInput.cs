@@ -53,6 +53,6 @@ public class PlayerInput
     /// Small stick noise under 0.1 does not count as aiming.
     /// </summary>
     public bool IsAiming() {
-        return GetVector(InputAxis.AIMX, InputAxis.AIMY).magnitude > 0.1f;
+        return GetVector(InputAxis.AIMX, InputAxis.AIMY, false).magnitude > 0.1f;
     }
 }

@@ -1,0 +1,7 @@
+public enum InputAxis
+{
+    MOVEX,
+    MOVEY,
+    AIMX,
+    AIMY
+}

@@ -1,0 +1,8 @@
+public enum InputButton
+{
+    USE,
+    SWAP,
+    JUMP,
+    BOMB,
+    SCRATCH
+}

@@ -1,0 +1,7 @@
+public enum InputState
+{
+    DOWN,
+    UP,
+    PRESSING,
+    OFF
+}
