@@ -150,6 +150,7 @@ public class GattoDinosauroRobot : MonoBehaviour
             {
                 Vector3 p0 = myCamera.WorldToViewportPoint(transform.position);
                 Vector3 p1 = otherGattoDinosauroRobot.myCamera.WorldToViewportPoint(otherGattoDinosauroRobot.transform.position);
+                if (pID == 1) (p0, p1) = (p1, p0);
                 // Each viewport is squeezed into half the screen, player 0 on the left and player
                 // 1 on the right, for the swap shader.
                 p0.x *= .5f;

@@ -71,6 +71,7 @@ public class Gisus : MonoBehaviour
             t -= Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
+        Shader.SetGlobalFloat("_Swap", 0);
     }
 
 

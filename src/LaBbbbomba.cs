@@ -30,7 +30,7 @@ public class LaBbbbomba : MonoBehaviour
         // There are three pulses of 0.8s each, so the bomb crosses worlds after about 2.4s.
         while ( countdown > 0 )
         {
-            float _timeleft = 1/countdown;
+            float _timeleft = 1f/countdown;
             GetComponent<Renderer>().material.SetColor("_EmissionColor", Color.magenta );
             GetComponent<Renderer>().material.EnableKeyword("_EMISSION");
             transform.DOScale( Vector3.one * 2, 0.1f ).OnComplete( () =>

@@ -20,9 +20,9 @@ public class PlayerWinFx : MonoBehaviour
         artigliata.transform.DOShakePosition( 0.5f, 1, 10, 90, false, true );
         artigliataShadow.transform.DOShakePosition( 0.5f, 1, 10, 90, false, true );
         testoVittoria.gameObject.SetActive(true);
-        testoVittoria.transform.DOPunchScale( Vector3.one * 1.25f, -5f, 10, 1f );
+        testoVittoria.transform.DOPunchScale( Vector3.one * 1.25f, 5f, 10, 1f );
         testoVittoriaShadow.gameObject.SetActive(true);
-        testoVittoriaShadow.transform.DOPunchScale( Vector3.one * 1.25f, -5f, 10, 1f );
+        testoVittoriaShadow.transform.DOPunchScale( Vector3.one * 1.25f, 5f, 10, 1f );
 
     }
 }

@@ -99,6 +99,10 @@ public class Jobs
         Assert.InRange((float)Shader.globals["_Swap"], 0, 0.05f);
         Assert.True(Shader.globals.ContainsKey("_SwapVP1"));
         Assert.Equal(Vector3.one, Cat(1).transform.localScale);
+        // Player 1 switches from the right: player 0's spot still goes to the left half.
+        Run(Enter + "3 1:MoveX=1\n3.5\n12 1:Swap\n12.02\n14");
+        Assert.Equal(0.25f, ((Vector2)Shader.globals["_SwapVP0"]).x, 0.001f);
+        Assert.True(((Vector2)Shader.globals["_SwapVP1"]).x > 0.8f);
     }
 
     [Fact]
@@ -176,6 +180,8 @@ public class Jobs
         Assert.Contains("Victory (0.0, 0.0) \"WIN\" \"WIN\"", Screen(lines, "26.00", "P1Env"));
         Assert.DoesNotContain("Victory", Screen(lines, "30.00", "P1Env"));
         Assert.Equal((-6f, 0.5f), Spot(lines, "30.00", "P0Env", "Relic"));
+        Run(Steal + $"23 1:Swap\n23.02\n{won + 1.25f:F2}");
+        Assert.True(Cat(1).myVictory.GetComponent<PlayerWinFx>().testoVittoria.transform.localScale.x > 1.5f);
     }
 
     [Fact]
