@@ -104,7 +104,11 @@ public class SlashFx : MonoBehaviour
         clawDamager.transform.DOPunchScale(Vector3.one * 2f, .25f).SetEase(Ease.InOutBounce);
         yield return new WaitForSeconds(.25f);
 
-        // Whole effect lives about 1.5 s after the slide, then destroys itself.
+        // Whole effect lives about 1.5 s after the slide, then destroys itself and its material copies.
+        foreach (Renderer r in meshRenderers)
+        {
+            Destroy(r.material);
+        }
         Destroy(gameObject);
     }
 }

@@ -148,7 +148,7 @@ namespace UnityEngine
                 c.gameObject.components.Remove(c);
                 return;
             }
-            var g = (GameObject)o;
+            if (o is not GameObject g) return;
             foreach (var t in g.transform.children.ToList()) DestroyNow(t.gameObject);
             g.transform.parent?.children.Remove(g.transform);
             foreach (var k in g.components) k.destroyed = true;

@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => Engine.Emit($"sound {clip.name} point");
     }
 
-    public class Material
+    public class Material : Object
     {
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
