@@ -9,22 +9,22 @@ public class Story : MonoBehaviour
     public SpriteRenderer fade;
     private void Start()
     {
-        StartCoroutine( PEHEPHEPHE() );
+        StartCoroutine( FadeIn() );
     }
 
     private void Update()
     {
-        // The _t flag ensures the fade-out starts only once, even while keys stay held.
-        if ( Input.anyKey && !_t )
+        // The flag ensures the fade-out starts only once, even while keys stay held.
+        if ( Input.anyKey && !_fadingOut )
         {
-            StartCoroutine( BEEPBOP() );
-            _t = true;
+            StartCoroutine( FadeOut() );
+            _fadingOut = true;
         }
     }
 
-    private bool _t = false;
+    private bool _fadingOut = false;
 
-    private IEnumerator PEHEPHEPHE()
+    private IEnumerator FadeIn()
     {
         float _timer = 1;
         while ( _timer > 0 )
@@ -36,7 +36,7 @@ public class Story : MonoBehaviour
         }
     }
 
-    private IEnumerator BEEPBOP()
+    private IEnumerator FadeOut()
     {
         float _timer = 0;
         while ( _timer < 1 )
