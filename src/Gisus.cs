@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class Gisus : MonoBehaviour
 {
-    public GameObject pLAYERzEROwIN;
-    public GameObject pLAYERoNEwIN;
+    public GameObject playerZeroWin;
+    public GameObject playerOneWin;
 
     public static Gisus instance;
     public AudioSource musicEmitter;
