@@ -87,10 +87,7 @@ public class GattoDinosauroRobot : MonoBehaviour
     public bool isOnGround = false;
     float moveX;
     float speed = 0.2f;
-    /// <summary>
-    /// Jump impulse reuses the switch cooldown value, 10.
-    /// </summary>
-    float jumpSpeed = switchSkilCooldown;
+    float jumpSpeed = 10f;
     float evilSpeed = 6.66f;
     TextMeshPro gattoText;
     TextMeshPro gattoTextPrefab;
