@@ -376,7 +376,7 @@ public class GattoDinosauroRobot : MonoBehaviour
         if (!isDeath)
         {
 
-            float prendiCorici = Random.Range(2f, 3.5f);
+            float textLifetime = Random.Range(2f, 3.5f);
 
 
             gattoText = Instantiate<TextMeshPro>(gattoTextPrefab);
@@ -397,7 +397,7 @@ public class GattoDinosauroRobot : MonoBehaviour
 
             // Destroy is scheduled before reparenting, so the text still expires with its
             // lifetime.
-            Destroy(gattoText.gameObject, prendiCorici);
+            Destroy(gattoText.gameObject, textLifetime);
             gattoText.transform.parent = transform;
             gattoText.transform.localPosition = Vector3.zero;
             gattoText.gameObject.layer = gameObject.layer;
